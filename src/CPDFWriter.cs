@@ -446,7 +446,7 @@ namespace PDFWriterCSharp
             try
             {
                 string appPath = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
-                appPath = appPath + "\\ErrorLog.txt";
+                appPath = Path.Combine(appPath, "ErrorLog.txt");
 
                 strErrMsg += " Caller File Path=" + file + " Caller Member Name=" + member + " Caller Line Number=" + line.ToString();
 
