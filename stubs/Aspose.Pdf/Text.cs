@@ -66,10 +66,10 @@ namespace Aspose.Pdf.Text
         public void Visit(Page page)
         {
             TableList.Clear();
-            var drawn = page.Source.Paths.SelectMany(path => path).Where(subpath => subpath.GetBoundingRectangle().HasValue).ToList();
-            var lines = drawn.Where(subpath => !subpath.IsDrawnAsRectangle).Select(subpath => subpath.GetBoundingRectangle().Value)
-                .Where(line => line.Height < Tolerance).ToList();
-            foreach (PdfRectangle box in drawn.Where(subpath => subpath.IsDrawnAsRectangle).Select(subpath => subpath.GetBoundingRectangle().Value).OrderByDescending(box => box.Top))
+            var drawn = page.Source.Paths.SelectMany(path => path).Select(subpath => new { subpath.IsDrawnAsRectangle, Bounds = subpath.GetBoundingRectangle() })
+                .Where(shape => shape.Bounds.HasValue).ToLookup(shape => shape.IsDrawnAsRectangle, shape => shape.Bounds.Value);
+            var lines = drawn[false].Where(line => line.Height < Tolerance).ToList();
+            foreach (PdfRectangle box in drawn[true].OrderByDescending(box => box.Top))
             {
                 var edges = lines.Where(line => line.Left > box.Left - Tolerance && line.Right < box.Right + Tolerance && line.Bottom < box.Top - Tolerance && line.Bottom > box.Bottom + Tolerance)
                     .Select(line => line.Bottom).Concat(new[] { box.Top, box.Bottom }).OrderByDescending(edge => edge).ToList();
