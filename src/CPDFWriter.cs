@@ -423,6 +423,7 @@ namespace PDFWriterCSharp
                 strExceptionMsg = strExceptionMsg + "Stack Trace " + InnerEx.StackTrace;
 
                 WriteErrorLog(strExceptionMsg);
+                throw;
             }
         }
 

@@ -91,6 +91,10 @@ public class CPDFWriterTests : IDisposable
         string missing = PathOf("missing.pdf");
         Assert.Equal(0, writer.WriteRowInFile(missing, RowDetail, 2, 0));
         Assert.Equal(0, writer.GetNumberofPages(missing));
+        // A new rows file that cannot be saved, as row 1 and as a later row that starts a new file.
+        string unwritable = PathOf(Path.Combine("no such folder", "rows.pdf"));
+        Assert.Equal(0, writer.WriteRowInFile(unwritable, RowDetail, 1, 0));
+        Assert.Equal(0, writer.WriteRowInFile(unwritable, RowDetail, 5, 1));
         string call = Regex.Escape(missing) + ".*Stack Trace .*Caller Member Name=";
         Assert.Matches(new Regex(call + "AddRows.*" + call + "GetNumberofPages", RegexOptions.Singleline), ErrorLog());
     }
