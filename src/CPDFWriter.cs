@@ -120,7 +120,7 @@ namespace PDFWriterCSharp
             {
                 string strExceptionMsg = ex.Message;
 
-                Exception InnerEx = ex;
+                Exception OuterEx = ex;
 
                 while (ex.InnerException != null)
                 {
@@ -129,7 +129,7 @@ namespace PDFWriterCSharp
                     ex = ex.InnerException;
                 }
 
-                strExceptionMsg = strExceptionMsg + "Stack Trace " + InnerEx.StackTrace;
+                strExceptionMsg = strExceptionMsg + "Stack Trace " + OuterEx.StackTrace;
 
                 WriteErrorLog(strExceptionMsg);
                 return 0;
@@ -147,7 +147,7 @@ namespace PDFWriterCSharp
             {
                 string strExceptionMsg = ex.Message;
 
-                Exception InnerEx = ex;
+                Exception OuterEx = ex;
 
                 while (ex.InnerException != null)
                 {
@@ -156,7 +156,7 @@ namespace PDFWriterCSharp
                     ex = ex.InnerException;
                 }
 
-                strExceptionMsg = strExceptionMsg + "Stack Trace " + InnerEx.StackTrace;
+                strExceptionMsg = strExceptionMsg + "Stack Trace " + OuterEx.StackTrace;
 
                 WriteErrorLog(strExceptionMsg);
 
@@ -263,7 +263,7 @@ namespace PDFWriterCSharp
             {
                 string strExceptionMsg = ex.Message;
 
-                Exception InnerEx = ex;
+                Exception OuterEx = ex;
 
                 while (ex.InnerException != null)
                 {
@@ -272,7 +272,7 @@ namespace PDFWriterCSharp
                     ex = ex.InnerException;
                 }
 
-                strExceptionMsg = strExceptionMsg + "Stack Trace " + InnerEx.StackTrace;
+                strExceptionMsg = strExceptionMsg + "Stack Trace " + OuterEx.StackTrace;
 
                 WriteErrorLog(strExceptionMsg);
                 return 0;
@@ -293,7 +293,7 @@ namespace PDFWriterCSharp
             {
                 string strExceptionMsg = ex.Message;
 
-                Exception InnerEx = ex;
+                Exception OuterEx = ex;
 
                 while (ex.InnerException != null)
                 {
@@ -302,7 +302,7 @@ namespace PDFWriterCSharp
                     ex = ex.InnerException;
                 }
 
-                strExceptionMsg = strExceptionMsg + "Stack Trace " + InnerEx.StackTrace;
+                strExceptionMsg = strExceptionMsg + "Stack Trace " + OuterEx.StackTrace;
 
                 WriteErrorLog(strExceptionMsg);
                 return 0;
@@ -411,7 +411,7 @@ namespace PDFWriterCSharp
             {
                 string strExceptionMsg = ex.Message;
 
-                Exception InnerEx = ex;
+                Exception OuterEx = ex;
 
                 while (ex.InnerException != null)
                 {
@@ -420,7 +420,7 @@ namespace PDFWriterCSharp
                     ex = ex.InnerException;
                 }
 
-                strExceptionMsg = strExceptionMsg + "Stack Trace " + InnerEx.StackTrace;
+                strExceptionMsg = strExceptionMsg + "Stack Trace " + OuterEx.StackTrace;
 
                 WriteErrorLog(strExceptionMsg);
                 throw;
