@@ -462,8 +462,8 @@ namespace PDFWriterCSharp
         {
             try
             {
-                StringBuilder strrTText = new StringBuilder();
-                strrTText.AppendLine(strMessage);
+                StringBuilder sbText = new StringBuilder();
+                sbText.AppendLine(strMessage);
 
                 using (StreamWriter sw = new StreamWriter(strFile, true))
                 {
@@ -473,7 +473,7 @@ namespace PDFWriterCSharp
                         bIsHeaderCreatedForErrorLog = true;
                     }
 
-                    sw.Write(strrTText.ToString());
+                    sw.Write(sbText.ToString());
                     sw.Flush();
                 }
             }
