@@ -31,8 +31,7 @@ namespace PDFWriterCSharp
                         Aspose.Pdf.Page pdfPage = pdfDocument.Pages.Add();
 
                         // Create Text Fragment 
-                        TextFragment textFragment1 = null;
-                        textFragment1 = new TextFragment("Obveza SQLite Database Recovery Tool");
+                        TextFragment textFragment1 = new TextFragment("Obveza SQLite Database Recovery Tool");
 
                         // Set Font, Font Size and Font Style for Text Fragment
                         textFragment1.TextState.Font = FontRepository.FindFont("Times New Roman");
@@ -321,8 +320,7 @@ namespace PDFWriterCSharp
                     Aspose.Pdf.Page pdfPage = pdfDocument.Pages.Add();
 
                     // Create Text Fragment 
-                    TextFragment textFragment1 = null;
-                    textFragment1 = new TextFragment("Obveza SQLite Database Recovery Tool");
+                    TextFragment textFragment1 = new TextFragment("Obveza SQLite Database Recovery Tool");
 
                     // Set Font, Font Size and Font Style for Text Fragment
                     textFragment1.TextState.Font = FontRepository.FindFont("Times New Roman");
