@@ -31,17 +31,17 @@ namespace PDFWriterCSharp
                         Aspose.Pdf.Page pdfPage = pdfDocument.Pages.Add();
 
                         // Create Text Fragment 
-                        TextFragment textFragment1 = new TextFragment("Obveza SQLite Database Recovery Tool");
+                        TextFragment textFragment = new TextFragment("Obveza SQLite Database Recovery Tool");
 
                         // Set Font, Font Size and Font Style for Text Fragment
-                        textFragment1.TextState.Font = FontRepository.FindFont("Times New Roman");
-                        textFragment1.TextState.FontSize = 20;
-                        textFragment1.TextState.FontStyle = FontStyles.Bold;
+                        textFragment.TextState.Font = FontRepository.FindFont("Times New Roman");
+                        textFragment.TextState.FontSize = 20;
+                        textFragment.TextState.FontStyle = FontStyles.Bold;
 
-                        textFragment1.TextState.ForegroundColor = Aspose.Pdf.Color.Black;
+                        textFragment.TextState.ForegroundColor = Aspose.Pdf.Color.Black;
                         // Add Text Fragment to paragraphs collection of PDF Page
 
-                        pdfPage.Paragraphs.Add(textFragment1);
+                        pdfPage.Paragraphs.Add(textFragment);
                         // Create Table object 
                         Table table = new Table();
 
@@ -320,17 +320,17 @@ namespace PDFWriterCSharp
                     Aspose.Pdf.Page pdfPage = pdfDocument.Pages.Add();
 
                     // Create Text Fragment 
-                    TextFragment textFragment1 = new TextFragment("Obveza SQLite Database Recovery Tool");
+                    TextFragment textFragment = new TextFragment("Obveza SQLite Database Recovery Tool");
 
                     // Set Font, Font Size and Font Style for Text Fragment
-                    textFragment1.TextState.Font = FontRepository.FindFont("Times New Roman");
-                    textFragment1.TextState.FontSize = 20;
-                    textFragment1.TextState.FontStyle = FontStyles.Bold;
+                    textFragment.TextState.Font = FontRepository.FindFont("Times New Roman");
+                    textFragment.TextState.FontSize = 20;
+                    textFragment.TextState.FontStyle = FontStyles.Bold;
 
-                    textFragment1.TextState.ForegroundColor = Aspose.Pdf.Color.Black;
+                    textFragment.TextState.ForegroundColor = Aspose.Pdf.Color.Black;
                     // Add Text Fragment to paragraphs collection of PDF Page
 
-                    pdfPage.Paragraphs.Add(textFragment1);
+                    pdfPage.Paragraphs.Add(textFragment);
                     // Create Table object 
                     Table table = new Table();
 
