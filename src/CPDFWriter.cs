@@ -179,7 +179,7 @@ namespace PDFWriterCSharp
                         absorber.Visit(pdfDocument.Pages[pdfDocument.Pages.Count]);
                         var lastTable = absorber.TableList[absorber.TableList.Count - 1];
 
-                        var lastCellPos = (float)absorber.TableList[absorber.TableList.Count - 1].RowList[absorber.TableList[absorber.TableList.Count - 1].RowList.Count - 1].Rectangle.LLY;
+                        var lastCellPos = (float)lastTable.RowList[lastTable.RowList.Count - 1].Rectangle.LLY;
 
                         float fPageHeight = (float)(pdfDocument.Pages[pdfDocument.Pages.Count]).Rect.Height;
 
