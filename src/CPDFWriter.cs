@@ -341,8 +341,8 @@ namespace PDFWriterCSharp
                     table.DefaultCellPadding = new Aspose.Pdf.MarginInfo(0.5, 0.5, 0.5, 0.5);
 
 
-            // Set Absolute position 
-            table.Left = 0F;
+                    // Set Absolute position 
+                    table.Left = 0F;
                     table.Top = 0F;
 
                     table.Margin = new Aspose.Pdf.MarginInfo(0, 0, 0, 10);
