@@ -181,7 +181,7 @@ namespace PDFWriterCSharp
 
                         var lastCellPos = (float)lastTable.RowList[lastTable.RowList.Count - 1].Rectangle.LLY;
 
-                        float fPageHeight = (float)(pdfDocument.Pages[pdfDocument.Pages.Count]).Rect.Height;
+                        float fPageHeight = (float)pdfDocument.Pages[pdfDocument.Pages.Count].Rect.Height;
 
 
                         Table table = new Table();
@@ -204,7 +204,7 @@ namespace PDFWriterCSharp
 
                         Row rowMID = table.Rows.Add();
 
-                        Cell cellMID = rowMID.Cells.Add("Row " + (nRowNumber).ToString());
+                        Cell cellMID = rowMID.Cells.Add("Row " + nRowNumber.ToString());
                         cellMID.DefaultCellTextState.FontStyle = FontStyles.Bold;
                         cellMID.DefaultCellTextState.FontSize = 15;
                         //Add Border for Cell
@@ -351,7 +351,7 @@ namespace PDFWriterCSharp
 
                     Row rowMID = table.Rows.Add();
 
-                    Cell cellMID = rowMID.Cells.Add("Row " + (nRowNumber).ToString());
+                    Cell cellMID = rowMID.Cells.Add("Row " + nRowNumber.ToString());
                     cellMID.DefaultCellTextState.FontStyle = FontStyles.Bold;
                     cellMID.DefaultCellTextState.FontSize = 15;
                     //Add Border for Cell
